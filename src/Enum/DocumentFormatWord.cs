@@ -77,6 +77,6 @@ namespace Calvalor.Scripting.SDK.Document.Enum {
         /// </summary>
         [SDKIgnore]
         public DocumentFormatWord (IScriptObject scriptObject, int defaultValueId) : 
-            this(scriptObject.GetProperty("id", defaultValueId), scriptObject.GetStringProperty("name", GetFromInt(defaultValueId).name)) { }
+            this(scriptObject.GetProperty<int>("id", defaultValueId), scriptObject.GetStringProperty("name", GetFromInt(defaultValueId).name)) { }
     }
 }

@@ -38,6 +38,6 @@ namespace Calvalor.Scripting.SDK.Document.Enum {
         /// </summary>
         [SDKIgnore]
         public PdfDocumentModificationPermissions(IScriptObject scriptObject, int defaultValueId) : 
-            this(scriptObject.GetProperty("id", defaultValueId), scriptObject.GetStringProperty("name", GetFromInt(defaultValueId).name)) { }
+            this(scriptObject.GetProperty<int>("id", defaultValueId), scriptObject.GetStringProperty("name", GetFromInt(defaultValueId).name)) { }
     }
 }

@@ -1,3 +1,5 @@
+using Calvalor.Scripting.SDKCore;
+using Calvalor.Scripting.SDKCore.Enums;
 using Calvalor.Scripting.SDKCore.Factory;
 using Microsoft.ClearScript;
 using Microsoft.ClearScript.JavaScript;
@@ -25,8 +27,7 @@ namespace Calvalor.Scripting.SDK.Document.Factory
             // dictionary is not read here.
             Log.Debug("SDK Factory für Calvalor.Scripting.SDK.Document wird ausgeführt");
 
-            // Host classes are added before enum classes; both helpers have empty bodies, so this
-            // currently registers nothing on the receiver.
+            // Host classes are added before enum classes.
             AddGlobalSDKHostClasses(receiver);
             AddGlobalSDKEnumClasses(receiver);
         }
@@ -49,6 +50,13 @@ namespace Calvalor.Scripting.SDK.Document.Factory
         /// <param name="receiver"><see cref="ISDKReceiver"/></param>
         private static void AddGlobalSDKEnumClasses(ISDKReceiver receiver)
         {
+            foreach (Type type in typeof(SDKFactory).Assembly.GetTypes())
+            {
+                if (type.GetCustomAttribute<SDKEnumClassAttribute>() != null)
+                {
+                    receiver.AddHostType(type.Name, type);
+                }
+            }
         }
 
         /// <summary>
@@ -57,6 +65,14 @@ namespace Calvalor.Scripting.SDK.Document.Factory
         /// <param name="receiver"><see cref="ISDKReceiver"/></param>
         private static void AddGlobalSDKHostClasses(ISDKReceiver receiver)
         {
+            foreach (Type type in typeof(SDKFactory).Assembly.GetTypes())
+            {
+                SDKClassAttribute sdkClass = type.GetCustomAttribute<SDKClassAttribute>();
+                if (sdkClass?.InitializationType == SDKInitializationType.BeforeExecution)
+                {
+                    receiver.AddHostType(sdkClass.Name, type);
+                }
+            }
         }
         /// <summary>
         /// Fügt die <see cref="Assembly"/> exportierten <see cref="HostType"/>-Typen dem <see cref="IScriptExecutor"/>-Kontext hinzu 

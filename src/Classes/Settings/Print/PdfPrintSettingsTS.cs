@@ -38,14 +38,14 @@ namespace Calvalor.Scripting.SDK.Document.Classes.Settings.Print
         [SDKIgnore]
         public PdfPrintSettingsTS(IScriptObject scriptObject) : this()
         {
-            this.detachStreamAfterLoadComplete = scriptObject.GetProperty("detachStreamAfterLoadComplete", instance.DetachStreamAfterLoadComplete);
-            this.ignorePDFSecuritySettings = scriptObject.GetProperty("ignorePDFSecuritySettings", instance.IgnorePDFSecuritySettings);
+            this.detachStreamAfterLoadComplete = scriptObject.GetProperty<bool>("detachStreamAfterLoadComplete", instance.DetachStreamAfterLoadComplete);
+            this.ignorePDFSecuritySettings = scriptObject.GetProperty<bool>("ignorePDFSecuritySettings", instance.IgnorePDFSecuritySettings);
             // Orientation and scale mode ids are cast to and from DevExpress print enums, so
             // wrapper ids must equal DevExpress values.
             this.pageOrientation = new PdfPrintPageOrientation(scriptObject.GetScriptObjectProperty("pageOrientation"), (int)instance.PageOrientation);
             this.scaleMode = new PdfPrintScaleMode(scriptObject.GetScriptObjectProperty("scaleMode"), (int)instance.ScaleMode);
             // Scale is copied as given, with no range check in this code.
-            this.scale = scriptObject.GetProperty("scale", instance.Scale);
+            this.scale = scriptObject.GetProperty<float>("scale", instance.Scale);
             this.password = scriptObject.GetStringProperty("password", instance.Password);
         }
 

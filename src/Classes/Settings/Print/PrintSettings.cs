@@ -31,9 +31,9 @@ namespace Calvalor.Scripting.SDK.Document.Classes.Settings.Print
         public PrintSettingsTS(IScriptObject scriptObject) : this()
         {
             printerName = scriptObject.GetStringProperty("printerName", instance.PrinterName);
-            fallbackToDefault = scriptObject.GetProperty("fallbackToDefault", instance.FallbackToDefault);
-            waitForCompletion = scriptObject.GetProperty("waitForCompletion", instance.WaitForCompletion);
-            showPrintDialog = scriptObject.GetProperty("showPrintDialog", instance.ShowPrintDialog);
+            fallbackToDefault = scriptObject.GetProperty<bool>("fallbackToDefault", instance.FallbackToDefault);
+            waitForCompletion = scriptObject.GetProperty<bool>("waitForCompletion", instance.WaitForCompletion);
+            showPrintDialog = scriptObject.GetProperty<bool>("showPrintDialog", instance.ShowPrintDialog);
             printDialogParentHandle = scriptObject.GetProperty<int?>("printDialogParentHandle", instance.PrintDialogParentHandle);
             // The value is read without a null check, so this relies on GetShortProperty returning
             // the given default when the property is missing.
@@ -43,8 +43,8 @@ namespace Calvalor.Scripting.SDK.Document.Classes.Settings.Print
             duplex = new Enum.Duplex(scriptObject.GetScriptObjectProperty("duplex"), (int)instance.Duplex);
             fromPage = scriptObject.GetShortProperty("fromPage", instance.FromPage).Value;
             toPage = scriptObject.GetShortProperty("toPage", instance.ToPage).Value;
-            collate = scriptObject.GetProperty("collate", instance.Collate);
-            printToFile = scriptObject.GetProperty("printToFile", instance.PrintToFile);
+            collate = scriptObject.GetProperty<bool>("collate", instance.Collate);
+            printToFile = scriptObject.GetProperty<bool>("printToFile", instance.PrintToFile);
             outputFilePath = scriptObject.GetStringProperty("outputFilePath", instance.OutputFilePath);
 
             // A missing nested object yields a new default settings object through GetOption, so
@@ -161,7 +161,7 @@ namespace Calvalor.Scripting.SDK.Document.Classes.Settings.Print
         public TextFilePrintSettingsTS(IScriptObject scriptObject) : this()
         {
             fontName = scriptObject.GetStringProperty("fontName", instance.Font.Name);
-            fontSize = scriptObject.GetProperty("fontSize", instance.Font.Size);
+            fontSize = scriptObject.GetProperty<float>("fontSize", instance.Font.Size);
         }
 
         [SDKPropertyType(typeof(string), true)]
@@ -265,14 +265,14 @@ namespace Calvalor.Scripting.SDK.Document.Classes.Settings.Print
             // The orientation id is cast directly to the spreadsheet PageOrientation, so the two
             // numberings must agree.
             pageOrientation = new Enum.WorkbookPrintPageOrientation(scriptObject.GetScriptObjectProperty("pageOrientation"), (int)instance.PageOrientation);
-            fitToPage = scriptObject.GetProperty("fitToPage", instance.FitToPage);
-            fitToWidth = scriptObject.GetProperty("fitToWidth", instance.FitToWidth);
-            fitToHeight = scriptObject.GetProperty("fitToHeight", instance.FitToHeight);
-            autoPageBreaks = scriptObject.GetProperty("autoPageBreaks", instance.AutoPageBreaks);
-            printHeadings = scriptObject.GetProperty("printHeadings", instance.PrintHeadings);
-            printGridlines = scriptObject.GetProperty("printGridlines", instance.PrintGridlines);
-            blackAndWhite = scriptObject.GetProperty("blackAndWhite", instance.BlackAndWhite);
-            scale = scriptObject.GetProperty("scale", instance.Scale);
+            fitToPage = scriptObject.GetProperty<bool>("fitToPage", instance.FitToPage);
+            fitToWidth = scriptObject.GetProperty<int>("fitToWidth", instance.FitToWidth);
+            fitToHeight = scriptObject.GetProperty<int>("fitToHeight", instance.FitToHeight);
+            autoPageBreaks = scriptObject.GetProperty<bool>("autoPageBreaks", instance.AutoPageBreaks);
+            printHeadings = scriptObject.GetProperty<bool>("printHeadings", instance.PrintHeadings);
+            printGridlines = scriptObject.GetProperty<bool>("printGridlines", instance.PrintGridlines);
+            blackAndWhite = scriptObject.GetProperty<bool>("blackAndWhite", instance.BlackAndWhite);
+            scale = scriptObject.GetProperty<int>("scale", instance.Scale);
             // As with Word, the numeric format id comes from the string form of DocumentFormat.
             documentFormat = new Enum.DocumentFormatExcel(scriptObject.GetScriptObjectProperty("documentFormat"), Convert.ToInt32(instance.DocumentFormat.ToString()));
             password = scriptObject.GetStringProperty("password", instance.Password);
