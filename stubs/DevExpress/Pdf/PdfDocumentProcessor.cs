@@ -99,7 +99,7 @@ namespace DevExpress.Pdf
             var bitmaps = new List<Bitmap>();
             foreach (IPdfImage image in document.GetPage(area.PageNumber).GetImages())
             {
-                if (image.Bounds.Left < area.Area.Right && image.Bounds.Right > area.Area.Left && image.Bounds.Bottom < area.Area.Top && image.Bounds.Top > area.Area.Bottom)
+                if (image.BoundingBox.Left < area.Area.Right && image.BoundingBox.Right > area.Area.Left && image.BoundingBox.Bottom < area.Area.Top && image.BoundingBox.Top > area.Area.Bottom)
                 {
                     using var encoded = new MemoryStream(image.TryGetPng(out byte[] png) ? png : image.RawBytes.ToArray());
                     using Image decoded = Image.FromStream(encoded);
