@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using PdfSharp.Pdf.IO;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
@@ -60,12 +62,12 @@ namespace DevExpress.Pdf
             }
         }
 
-        public void SaveDocument(string path, bool detachStream = false) => Document.Inner.Save(path);
+        public void SaveDocument(string path, bool detachStream = false) => Save(path);
 
         public void SaveDocument(string path, PdfSaveOptions options, bool detachStream = false)
         {
             options.EncryptionOptions?.ApplyTo(Document.Inner);
-            Document.Inner.Save(path);
+            Save(path);
         }
 
         public void CloseDocument()
@@ -110,6 +112,31 @@ namespace DevExpress.Pdf
         }
 
         public void Dispose() => CloseDocument();
+
+        /// <summary>
+        /// PDFsharp writes XMP metadata of its own on every save: the document's metadata is
+        /// written back over it as an incremental update (not into encrypted output).
+        /// </summary>
+        private void Save(string path)
+        {
+            byte[] metadata = Document.Inner.Internals.Catalog.Elements.GetDictionary("/Metadata")?.Stream?.UnfilteredValue;
+            Document.Inner.Save(path);
+            string file = File.ReadAllText(path, Encoding.Latin1);
+            string trailer = file[(file.IndexOf("<<", file.LastIndexOf("trailer")) + 2)..file.LastIndexOf(">>", file.LastIndexOf("startxref"))];
+            if (metadata == null || trailer.Contains("/Encrypt"))
+            {
+                return;
+            }
+            int objectNumber = Document.Inner.Internals.Catalog.Elements.GetReference("/Metadata").ObjectNumber;
+            string previous = Regex.Match(file, @"startxref\s+(\d+)\s*%%EOF\s*$").Groups[1].Value;
+            using var stream = new FileStream(path, FileMode.Append);
+            void Write(string text) => stream.Write(Encoding.Latin1.GetBytes(text));
+            long objectOffset = stream.Position + 1;
+            Write($"\n{objectNumber} 0 obj\n<</Type/Metadata/Subtype/XML/Length {metadata.Length}>>\nstream\n");
+            stream.Write(metadata);
+            Write("\nendstream\nendobj\n");
+            Write($"xref\n{objectNumber} 1\n{objectOffset:D10} 00000 n \ntrailer\n<</Prev {previous}{trailer}>>\nstartxref\n{stream.Position}\n%%EOF\n");
+        }
 
         private UglyToad.PdfPig.PdfDocument OpenLoaded() => UglyToad.PdfPig.PdfDocument.Open(loadedData, new ParsingOptions { Password = loadedPassword });
 
