@@ -27,7 +27,7 @@ namespace DevExpress.XtraRichEdit
         /// </summary>
         internal static byte[] Decrypt(byte[] file, string password)
         {
-            using RootStorage root = RootStorage.Open(new MemoryStream(file));
+            using RootStorage root = RootStorage.Open(new MemoryStream(file, false));
             byte[] info = ReadStream(root, "EncryptionInfo");
             byte[] package = ReadStream(root, "EncryptedPackage");
             XElement descriptor = XDocument.Parse(Encoding.UTF8.GetString(info, 8, info.Length - 8)).Root;
