@@ -93,6 +93,7 @@ namespace Calvalor.Scripting.SDK.Document.Tests
         {
             string target = Temp(".pdf"), text = Temp(".txt");
             File.WriteAllText(text, "x");
+            Assert.Contains("Dateipfad ist leer", Fails($"DocumentPdf.merge('', [{Js(Pdf("a"))}]);"));
             Assert.Contains("keine Merge-Dateien", Fails($"DocumentPdf.merge({Js(target)}, []);"));
             Assert.Contains("leerer Dateipfad", Fails($"DocumentPdf.merge({Js(target)}, ['']);"));
             Assert.Contains("Quell-Datei existiert nicht", Fails($"DocumentPdf.merge({Js(target)}, [{Js(Temp(".pdf"))}]);"));
