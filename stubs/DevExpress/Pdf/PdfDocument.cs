@@ -39,7 +39,9 @@ namespace DevExpress.Pdf
         /// <summary>
         /// The XMP metadata stream as text; empty when the document has none.
         /// </summary>
-        public PdfMetadata Metadata => new PdfMetadata { Data = Encoding.UTF8.GetString(Inner.Internals.Catalog.Elements.GetDictionary("/Metadata")?.Stream?.UnfilteredValue ?? []) };
+        public PdfMetadata Metadata => new PdfMetadata { Data = Encoding.UTF8.GetString(MetadataBytes ?? []) };
+
+        internal byte[] MetadataBytes => Inner.Internals.Catalog.Elements.GetDictionary("/Metadata")?.Stream?.UnfilteredValue;
 
         public void SetMetadata(string metadata)
         {

@@ -56,10 +56,7 @@ namespace DevExpress.Pdf
         public void AppendDocument(string path)
         {
             using SharpDocument source = PdfReader.Open(path, PdfDocumentOpenMode.Import);
-            foreach (PdfSharp.Pdf.PdfPage page in source.Pages)
-            {
-                Document.Inner.AddPage(page);
-            }
+            AppendPages(Document.Inner, source);
         }
 
         public void SaveDocument(string path, bool detachStream = false) => Save(path);
@@ -119,7 +116,7 @@ namespace DevExpress.Pdf
         /// </summary>
         private void Save(string path)
         {
-            byte[] metadata = Document.Inner.Internals.Catalog.Elements.GetDictionary("/Metadata")?.Stream?.UnfilteredValue;
+            byte[] metadata = Document.MetadataBytes;
             Document.Inner.Save(path);
             string file = File.ReadAllText(path, Encoding.Latin1);
             string trailer = file[(file.IndexOf("<<", file.LastIndexOf("trailer")) + 2)..file.LastIndexOf(">>", file.LastIndexOf("startxref"))];
@@ -151,13 +148,17 @@ namespace DevExpress.Pdf
                 // PDFsharp modifies a document only with its owner password; with the user
                 // password its pages are imported into a new document.
                 using SharpDocument source = PdfReader.Open(new MemoryStream(data), password, PdfDocumentOpenMode.Import);
-                var copy = new SharpDocument();
-                foreach (PdfSharp.Pdf.PdfPage page in source.Pages)
-                {
-                    copy.AddPage(page);
-                }
-                return copy;
+                return AppendPages(new SharpDocument(), source);
             }
+        }
+
+        private static SharpDocument AppendPages(SharpDocument target, SharpDocument source)
+        {
+            foreach (PdfSharp.Pdf.PdfPage page in source.Pages)
+            {
+                target.AddPage(page);
+            }
+            return target;
         }
     }
 }
