@@ -58,6 +58,32 @@ namespace Calvalor.Scripting.SDK.Document.Tests
         }
 
         [Fact]
+        public void EncryptedFileKeepsAttachmentsAndMetadata()
+        {
+            string xml = Temp(".xml");
+            File.WriteAllText(xml, "<invoice/>");
+            foreach (string algorithm in new[] { "arc4", "aes128", "aes256" })
+            {
+                string pdf = Pdf("a");
+                Run($$"""
+                    DocumentPdf.attachZugferdInvoice({{Js(pdf)}}, { xmlPath: {{Js(xml)}} });
+                    DocumentPdf.encrypt({{Js(pdf)}}, { ownerPassword: "o", userPassword: "u", encryptionAlgorithm: PdfEncryptionAlgorithm.{{algorithm}} });
+                    """);
+                // The metadata stream is unencrypted behind the Identity crypt filter, which PdfPig reads but does not decode.
+                using (var encrypted = UglyToad.PdfPig.PdfDocument.Open(pdf, new UglyToad.PdfPig.ParsingOptions { Password = "u" }))
+                {
+                    Assert.True(encrypted.TryGetXmpMetadata(out var xmp));
+                    Assert.Contains("<fx:DocumentFileName>factur-x.xml</fx:DocumentFileName>", System.Text.Encoding.UTF8.GetString(xmp.MetadataStreamToken.Data.ToArray()));
+                }
+                Assert.Equal("factur-x.xml Alternative true", Run($$"""
+                    DocumentPdf.decrypt({{Js(pdf)}}, { userPassword: "u" });
+                    const [invoice] = DocumentPdf.getAttachments({{Js(pdf)}});
+                    globalThis.result = `${invoice.fileName} ${invoice.relationship.name} ${DocumentPdf.getMetadata({{Js(pdf)}}).includes("<fx:DocumentFileName>factur-x.xml")}`;
+                    """));
+            }
+        }
+
+        [Fact]
         public void SetMetadataIsReadBackAndMissingMetadataIsEmpty()
         {
             string pdf = Pdf("a");

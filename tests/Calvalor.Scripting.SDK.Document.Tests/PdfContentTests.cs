@@ -11,10 +11,10 @@ namespace Calvalor.Scripting.SDK.Document.Tests
         private const string BitmapSizes = "const sizes = images => images.map(b => String.fromCharCode(b[0], b[1]) + ' ' + new DataView(b.buffer).getInt32(18, true) + 'x' + Math.abs(new DataView(b.buffer).getInt32(22, true))).join();";
 
         [Fact]
-        public void GetTextGivesPagesInOrder()
+        public void GetTextGivesEachLineOfThePagesInOrder()
         {
-            string text = (string)Run($"globalThis.result = DocumentPdf.getText({Js(Pdf("first page", "second page"))});");
-            Assert.True(text.IndexOf("first page") >= 0 && text.IndexOf("first page") < text.IndexOf("second page"), text);
+            string pdf = Pdf("Order 7781\nCustomer: Lindqvist GmbH", "Item: 40 bolts\nTotal 88.20 EUR");
+            Assert.Equal("Order 7781\nCustomer: Lindqvist GmbH\nItem: 40 bolts\nTotal 88.20 EUR", Run($"globalThis.result = DocumentPdf.getText({Js(pdf)});"));
         }
 
         [Fact]

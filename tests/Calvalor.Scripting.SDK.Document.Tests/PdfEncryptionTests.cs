@@ -9,14 +9,16 @@ namespace Calvalor.Scripting.SDK.Document.Tests
     public class PdfEncryptionTests
     {
         /// <summary>
-        /// The /V and /R entries and the permission bits of the file's encryption dictionary, read with PdfPig.
+        /// The /V and /R entries, the permission bits and the standard crypt filter's method of the
+        /// file's encryption dictionary, read with PdfPig.
         /// </summary>
-        private static (int V, int R, int P) Encryption(string path, string password)
+        private static (int V, int R, int P, string Method) Encryption(string path, string password)
         {
             using var document = PdfDocument.Open(path, new ParsingOptions { Password = password });
             var encrypt = (DictionaryToken)document.Structure.GetObject(((IndirectReferenceToken)document.Structure.Trailer.EncryptionToken).Data).Data;
             int Number(string key) => ((NumericToken)encrypt.Data[key]).Int;
-            return (Number("V"), Number("R"), Number("P"));
+            string method = ((NameToken)((DictionaryToken)((DictionaryToken)encrypt.Data["CF"]).Data["StdCF"]).Data["CFM"]).Data;
+            return (Number("V"), Number("R"), Number("P"), method);
         }
 
         [Fact]
@@ -29,12 +31,12 @@ namespace Calvalor.Scripting.SDK.Document.Tests
                 DocumentPdf.encrypt({{Js(rc4)}}, { userPassword: "u", encryptionAlgorithm: { id: 0 } });
                 """);
             Assert.ThrowsAny<System.Exception>(() => PdfText(aes256));
-            (int v, int r, int p) = Encryption(aes256, "u");
+            (int v, int r, int p, _) = Encryption(aes256, "u");
             Assert.Equal((5, 6), (v, r));
             Assert.Equal(0, p & 4);
-            Assert.Equal(4, Encryption(aes128, "u").V);
+            Assert.Equal((4, "AESV2"), (Encryption(aes128, "u").V, Encryption(aes128, "u").Method));
             Assert.Equal(4, Encryption(aes128, "u").P & 4);
-            Assert.Equal(2, Encryption(rc4, "u").V);
+            Assert.Equal((4, "V2"), (Encryption(rc4, "u").V, Encryption(rc4, "u").Method));
         }
 
         [Fact]

@@ -41,7 +41,7 @@ namespace Calvalor.Scripting.SDK.Document.Tests
         public static string Data(string name) => Path.Combine(AppContext.BaseDirectory, "Data", name);
 
         /// <summary>
-        /// One page with the text for each text; each image size (width, height) gives an image on
+        /// One page with the text for each text, a line for each line; each image size (width, height) gives an image on
         /// the page of the same index.
         /// </summary>
         public static string Pdf(string[] pageTexts, params (int Width, int Height)[][] pageImages)
@@ -51,7 +51,11 @@ namespace Calvalor.Scripting.SDK.Document.Tests
             for (int i = 0; i < pageTexts.Length; i++)
             {
                 PdfPageBuilder page = builder.AddPage(UglyToad.PdfPig.Content.PageSize.A4);
-                page.AddText(pageTexts[i], 12, new PdfPoint(50, 700), font);
+                string[] lines = pageTexts[i].Split('\n');
+                for (int j = 0; j < lines.Length; j++)
+                {
+                    page.AddText(lines[j], 12, new PdfPoint(50, 700 - 20 * j), font);
+                }
                 for (int j = 0; i < pageImages.Length && j < pageImages[i].Length; j++)
                 {
                     using var bitmap = new Bitmap(pageImages[i][j].Width, pageImages[i][j].Height);

@@ -41,8 +41,7 @@ namespace Calvalor.Scripting.SDK.Document.Tests
                 DocumentWord.loadDocument({{Js(Docx(null, Paragraph("alpha line"), Paragraph("beta line")))}}).exportToPdfFile({{Js(pdf)}});
                 globalThis.result = DocumentPdf.getText({{Js(pdf)}});
                 """);
-            Assert.Contains("alpha line", text);
-            Assert.Contains("beta line", text);
+            Assert.Equal("alpha line\nbeta line", text);
         }
 
         [Fact]

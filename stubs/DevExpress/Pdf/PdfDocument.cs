@@ -41,7 +41,22 @@ namespace DevExpress.Pdf
         /// </summary>
         public PdfMetadata Metadata => new PdfMetadata { Data = Encoding.UTF8.GetString(MetadataBytes ?? []) };
 
-        internal byte[] MetadataBytes => Inner.Internals.Catalog.Elements.GetDictionary("/Metadata")?.Stream?.UnfilteredValue;
+        /// <summary>
+        /// PDFsharp's filters do not decode the Identity crypt filter of an unencrypted metadata
+        /// stream in an encrypted file: it is dropped before reading.
+        /// </summary>
+        internal byte[] MetadataBytes
+        {
+            get
+            {
+                PdfDictionary metadata = Inner.Internals.Catalog.Elements.GetDictionary("/Metadata");
+                if (metadata != null)
+                {
+                    Inner.SecurityHandler.ResetCryptFilter(metadata);
+                }
+                return metadata?.Stream?.UnfilteredValue;
+            }
+        }
 
         public void SetMetadata(string metadata)
         {

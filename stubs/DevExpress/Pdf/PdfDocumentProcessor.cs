@@ -10,6 +10,7 @@ using System.Text.RegularExpressions;
 using PdfSharp.Pdf.IO;
 using UglyToad.PdfPig;
 using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 using SharpDocument = PdfSharp.Pdf.PdfDocument;
 
 namespace DevExpress.Pdf
@@ -78,14 +79,14 @@ namespace DevExpress.Pdf
         public bool DeleteAttachment(PdfFileAttachment attachment) => Document.DeleteAttachment(attachment);
 
         /// <summary>
-        /// The text of every page of the loaded file, in page order.
+        /// The text of every page of the loaded file, in page order, each text line on a line of its own.
         /// </summary>
         public string Text
         {
             get
             {
                 using UglyToad.PdfPig.PdfDocument document = OpenLoaded();
-                return string.Join(Environment.NewLine, document.GetPages().Select(page => page.Text));
+                return string.Join(Environment.NewLine, document.GetPages().Select(page => ContentOrderTextExtractor.GetText(page)));
             }
         }
 
@@ -112,7 +113,8 @@ namespace DevExpress.Pdf
 
         /// <summary>
         /// PDFsharp writes XMP metadata of its own on every save: the document's metadata is
-        /// written back over it as an incremental update (not into encrypted output).
+        /// written back over it as an incremental update, in encrypted output unencrypted like
+        /// PDFsharp's, behind the Identity crypt filter.
         /// </summary>
         private void Save(string path)
         {
@@ -120,7 +122,7 @@ namespace DevExpress.Pdf
             Document.Inner.Save(path);
             string file = File.ReadAllText(path, Encoding.Latin1);
             string trailer = file[(file.IndexOf("<<", file.LastIndexOf("trailer")) + 2)..file.LastIndexOf(">>", file.LastIndexOf("startxref"))];
-            if (metadata == null || trailer.Contains("/Encrypt"))
+            if (metadata == null)
             {
                 return;
             }
@@ -129,7 +131,8 @@ namespace DevExpress.Pdf
             using var stream = new FileStream(path, FileMode.Append);
             void Write(string text) => stream.Write(Encoding.Latin1.GetBytes(text));
             long objectOffset = stream.Position + 1;
-            Write($"\n{objectNumber} 0 obj\n<</Type/Metadata/Subtype/XML/Length {metadata.Length}>>\nstream\n");
+            string crypt = trailer.Contains("/Encrypt") ? "/Filter/Crypt/DecodeParms<</Type/CryptFilterDecodeParms/Name/Identity>>" : "";
+            Write($"\n{objectNumber} 0 obj\n<</Type/Metadata/Subtype/XML{crypt}/Length {metadata.Length}>>\nstream\n");
             stream.Write(metadata);
             Write("\nendstream\nendobj\n");
             Write($"xref\n{objectNumber} 1\n{objectOffset:D10} 00000 n \ntrailer\n<</Prev {previous}{trailer}>>\nstartxref\n{stream.Position}\n%%EOF\n");
@@ -146,9 +149,19 @@ namespace DevExpress.Pdf
             catch (PdfReaderException)
             {
                 // PDFsharp modifies a document only with its owner password; with the user
-                // password its pages are imported into a new document.
+                // password its pages, attachments and metadata are imported into a new document.
                 using SharpDocument source = PdfReader.Open(new MemoryStream(data), password, PdfDocumentOpenMode.Import);
-                return AppendPages(new SharpDocument(), source);
+                var original = new PdfDocument(source);
+                var copy = new PdfDocument(AppendPages(new SharpDocument(), source));
+                foreach (PdfFileAttachment attachment in original.FileAttachments)
+                {
+                    copy.AddAttachment(attachment);
+                }
+                if (original.MetadataBytes is byte[] metadata)
+                {
+                    copy.SetMetadata(Encoding.UTF8.GetString(metadata));
+                }
+                return copy.Inner;
             }
         }
 

@@ -64,11 +64,13 @@ namespace DevExpress.Pdf
             PdfSecuritySettings security = document.SecuritySettings;
             security.UserPassword = UserPasswordString ?? "";
             security.OwnerPassword = OwnerPasswordString ?? "";
+            // The metadata stream stays unencrypted, so that the processor can write the document's
+            // own metadata over PDFsharp's.
             switch (Algorithm)
             {
-                case PdfEncryptionAlgorithm.ARC4: document.SecurityHandler.SetEncryptionToV2With128Bits(); break;
-                case PdfEncryptionAlgorithm.AES128: document.SecurityHandler.SetEncryptionToV4UsingAES(); break;
-                default: document.SecurityHandler.SetEncryptionToV5(); break;
+                case PdfEncryptionAlgorithm.ARC4: document.SecurityHandler.SetEncryptionToV4UsingRC4(false); break;
+                case PdfEncryptionAlgorithm.AES128: document.SecurityHandler.SetEncryptionToV4UsingAES(false); break;
+                default: document.SecurityHandler.SetEncryptionToV5(false); break;
             }
             security.PermitPrint = PrintingPermissions != PdfDocumentPrintingPermissions.NotAllowed;
             security.PermitFullQualityPrint = PrintingPermissions == PdfDocumentPrintingPermissions.Allowed;
