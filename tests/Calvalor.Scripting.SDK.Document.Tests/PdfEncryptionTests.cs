@@ -34,9 +34,10 @@ namespace Calvalor.Scripting.SDK.Document.Tests
             (int v, int r, int p, _) = Encryption(aes256, "u");
             Assert.Equal((5, 6), (v, r));
             Assert.Equal(0, p & 4);
-            Assert.Equal((4, "AESV2"), (Encryption(aes128, "u").V, Encryption(aes128, "u").Method));
-            Assert.Equal(4, Encryption(aes128, "u").P & 4);
-            Assert.Equal((4, "V2"), (Encryption(rc4, "u").V, Encryption(rc4, "u").Method));
+            (v, _, p, string method) = Encryption(aes128, "u");
+            Assert.Equal((4, 4, "AESV2"), (v, p & 4, method));
+            (v, _, _, method) = Encryption(rc4, "u");
+            Assert.Equal((4, "V2"), (v, method));
         }
 
         [Fact]

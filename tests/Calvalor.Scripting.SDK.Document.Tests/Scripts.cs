@@ -41,8 +41,8 @@ namespace Calvalor.Scripting.SDK.Document.Tests
         public static string Data(string name) => Path.Combine(AppContext.BaseDirectory, "Data", name);
 
         /// <summary>
-        /// One page with the text for each text, a line for each line; each image size (width, height) gives an image on
-        /// the page of the same index.
+        /// One page with the text for each text, a line for each line; each image size (width, height)
+        /// gives an image on the page of the same index.
         /// </summary>
         public static string Pdf(string[] pageTexts, params (int Width, int Height)[][] pageImages)
         {
