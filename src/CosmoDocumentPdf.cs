@@ -252,6 +252,7 @@ namespace Calvalor.Scripting.SDK.Document
                 System.Collections.Generic.List<ITypedArray<byte>> bitmapDataList = new System.Collections.Generic.List<ITypedArray<byte>>(bitmapList.Count);
                 foreach (Bitmap bitmap in bitmapList)
                 {
+                    using (bitmap)
                     using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
                     {
                         // Each bitmap is stored as BMP, so scripts receive complete BMP files with

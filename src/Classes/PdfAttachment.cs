@@ -112,7 +112,7 @@ namespace Calvalor.Scripting.SDK.Document.Classes
         public ITypedArray<byte> data
         {
             get => instance.Data.ToJsTypedArray();
-            set => instance.Data = value.ArrayBuffer.GetBytes();
+            set => instance.Data = value?.ArrayBuffer.GetBytes();
         }
 
         [SDKPropertyType(typeof(PdfAttachmentRelationship), true)]

@@ -12,7 +12,7 @@ namespace Calvalor.Scripting.SDK.Document.Helper
         /// <summary>
         /// Verschlüsselung einer PDF-Datei entfernen
         /// </summary>
-        public static void DecryptPDF(string filePath, PdfEncryptionOptions encryptionOptions, bool detachStream = false)
+        public static void DecryptPDF(string filePath, PdfEncryptionOptions encryptionOptions, bool detachStream = true)
         {
             // Decryption is a rewrite with empty default encryption options, which saves the file
             // without protection; source and target are the same path.
@@ -32,7 +32,7 @@ namespace Calvalor.Scripting.SDK.Document.Helper
         /// <summary>
         /// Verschlüsselung einer PDF-Datei
         /// </summary>
-        public static void EncryptPDF(string filePath, PdfEncryptionOptions encryptionOptions, bool detachStream = false)
+        public static void EncryptPDF(string filePath, PdfEncryptionOptions encryptionOptions, bool detachStream = true)
         {
             // The same options open the file and protect the result.
             CreateNewPDF(filePath, filePath, encryptionOptions, encryptionOptions, true, detachStream);
@@ -50,7 +50,7 @@ namespace Calvalor.Scripting.SDK.Document.Helper
         /// <summary>
         /// Ändern der Verschlüsselung einer PDF-Datei
         /// </summary>
-        public static void ChangePDFEncryption(string filePath, PdfEncryptionOptions oldPdfEncryption, PdfEncryptionOptions newPdfEncryption, bool detachStream = false)
+        public static void ChangePDFEncryption(string filePath, PdfEncryptionOptions oldPdfEncryption, PdfEncryptionOptions newPdfEncryption, bool detachStream = true)
         {
             // The old options open the file, the new options protect the file that is written.
             CreateNewPDF(filePath, filePath, oldPdfEncryption, newPdfEncryption, true, detachStream);

@@ -291,9 +291,9 @@ namespace Calvalor.Scripting.SDK.Document.Helper
             {
                 if (!File.Exists(targetFile))
                 {
-                    // A missing target is created as an empty document that the sources are
-                    // appended to.
-                    processor.CreateEmptyDocument(targetFile);
+                    // A missing target is created as an empty document in memory that the sources
+                    // are appended to; the final save writes it to the target path.
+                    processor.CreateEmptyDocument();
                 }
                 else
                 {

@@ -112,6 +112,7 @@ namespace Calvalor.Scripting.SDK.Document.Tests
             Assert.Contains("<fx:Version>2.3.2</fx:Version>", parts[4]);
             Assert.Contains("<fx:ConformanceLevel>XRECHNUNG</fx:ConformanceLevel>", parts[4]);
             Assert.Contains("Die angegebene Datei existiert nicht", Fails($"DocumentPdf.attachZugferdInvoice({Js(pdf)}, {{ xmlPath: {Js(Temp(".xml"))} }});"));
+            Assert.Contains("XML-Dateipfad ist leer", Fails($"DocumentPdf.attachZugferdInvoice({Js(pdf)});"));
         }
     }
 }

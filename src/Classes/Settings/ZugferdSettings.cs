@@ -13,12 +13,14 @@ namespace Calvalor.Scripting.SDK.Document.Classes.Settings
     public class ZugferdSettings
     {
         /// <summary>
-        /// With this constructor, xmlPath, version and conformanceLevel all stay null, unlike the
-        /// script constructor, which always fills them in.
+        /// With this constructor, xmlPath stays null; version and conformanceLevel get the same
+        /// defaults as in the script constructor.
         /// </summary>
         [SDKIgnore]
         public ZugferdSettings()
         {
+            this.version = PdfZugferdVersion.GetHighestId();
+            this.conformanceLevel = PdfZugferdConformanceLevel.GetHighestId();
         }
 
         [SDKIgnore]
@@ -42,8 +44,8 @@ namespace Calvalor.Scripting.SDK.Document.Classes.Settings
         public PdfZugferdConformanceLevel conformanceLevel { get; set; }
 
         /// <summary>
-        /// A null script object returns the bare constructor, so consumers must cope with null
-        /// properties in that case.
+        /// A null script object returns the bare constructor, so consumers must cope with a null
+        /// xmlPath in that case.
         /// </summary>
         internal static ZugferdSettings GetOption(IScriptObject? scriptObject)
         {

@@ -48,7 +48,7 @@ namespace DevExpress.Pdf
             loadedPassword = password;
         }
 
-        public void CreateEmptyDocument(string path)
+        public void CreateEmptyDocument()
         {
             Document = new PdfDocument(new SharpDocument());
             loadedData = null;

@@ -159,9 +159,18 @@ namespace calvalor.SDK.Document
             CosmoDocumentWordLoadOptions loadOptions = CosmoDocumentWordLoadOptions.FromScriptObject(options);
 
             // If loading fails, the half-built instance is disposed and the script receives null
-            // rather than an exception.
-            if (doc.InternalLoadDocument(loadOptions))
-                return doc;
+            // rather than an exception; if loading throws, it is disposed before the exception
+            // reaches the script.
+            try
+            {
+                if (doc.InternalLoadDocument(loadOptions))
+                    return doc;
+            }
+            catch
+            {
+                doc.Dispose();
+                throw;
+            }
 
             doc.Dispose();
             return null;
@@ -174,8 +183,16 @@ namespace calvalor.SDK.Document
             var doc = new CosmoDocumentWord(path);
             CosmoDocumentWordLoadOptions loadOptions = CosmoDocumentWordLoadOptions.FromScriptObject(options);
 
-            if(await doc.InternalLoadDocumentAsync(loadOptions))
-                return doc;
+            try
+            {
+                if(await doc.InternalLoadDocumentAsync(loadOptions))
+                    return doc;
+            }
+            catch
+            {
+                doc.Dispose();
+                throw;
+            }
 
             doc.Dispose();
             return null;
