@@ -120,12 +120,12 @@ namespace DevExpress.Pdf
         {
             byte[] metadata = Document.MetadataBytes;
             Document.Inner.Save(path);
-            string file = File.ReadAllText(path, Encoding.Latin1);
-            string trailer = file[(file.IndexOf("<<", file.LastIndexOf("trailer")) + 2)..file.LastIndexOf(">>", file.LastIndexOf("startxref"))];
             if (metadata == null)
             {
                 return;
             }
+            string file = File.ReadAllText(path, Encoding.Latin1);
+            string trailer = file[(file.IndexOf("<<", file.LastIndexOf("trailer")) + 2)..file.LastIndexOf(">>", file.LastIndexOf("startxref"))];
             int objectNumber = Document.Inner.Internals.Catalog.Elements.GetReference("/Metadata").ObjectNumber;
             string previous = Regex.Match(file, @"startxref\s+(\d+)\s*%%EOF\s*$").Groups[1].Value;
             using var stream = new FileStream(path, FileMode.Append);
