@@ -41,7 +41,7 @@ namespace Calvalor.Scripting.SDK.Document.Factory
         {
             // Mutates the caller's map in place; the returned dictionary is discarded, so only the
             // passed-in instance receives the entries.
-            AppendModulaHostTypeMap(map);
+            AppendModuleHostTypeMap(map);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Calvalor.Scripting.SDK.Document.Factory
         /// Fügt die <see cref="Assembly"/> exportierten <see cref="HostType"/>-Typen dem <see cref="IScriptExecutor"/>-Kontext hinzu 
         /// </summary>
         /// <param name="map"><see cref="IDictionary{TKey, TValue}"/></param>
-        private static IDictionary<string, object> AppendModulaHostTypeMap(IDictionary<string, object> map = null)
+        private static IDictionary<string, object> AppendModuleHostTypeMap(IDictionary<string, object> map = null)
         {
             // A null map gets a fresh dictionary, but that new instance only reaches the caller
             // through the return value.
