@@ -27,7 +27,7 @@ namespace calvalor.SDK.Document
         private readonly string _path;
         private bool disposedValue;
         private EncryptedFilePasswordRequestedEventHandler _loadPasswordHandler;
-        private Func<CosmoDocumentWord, CosmoCalculateDocumentVariableEventArgs, Task> _currentcalculateDocumentVariableAction;
+        private Func<CosmoDocumentWord, CosmoCalculateDocumentVariableEventArgs, Task> _currentCalculateDocumentVariableAction;
 
         /// <summary>
         /// Der SemaphoreSlim dient hier als Nicht-Reentrant-Lock, mit dem überwacht werden kann,
@@ -42,7 +42,7 @@ namespace calvalor.SDK.Document
         /// im Event-Handler für CalculateDocumentVariable Exceptions fliegen.
         /// Daher die Fehler erstmal sammeln und am Ende als Aggregate werfen.
         /// </summary>
-        private readonly List<Exception> _updateAllFiedsExceptions = new List<Exception>();
+        private readonly List<Exception> _updateAllFieldsExceptions = new List<Exception>();
 
         /// <summary>
         /// Erstellt eine neue Klasseninstanz.
@@ -80,7 +80,7 @@ namespace calvalor.SDK.Document
 
             // Protection can be removed only after a successful load, when Document holds the
             // loaded content.
-            UnprotectedIfOptionSet(loadOptions);
+            UnprotectIfOptionSet(loadOptions);
 
             return true;
         }
@@ -104,7 +104,7 @@ namespace calvalor.SDK.Document
                 return false;
             }
 
-            UnprotectedIfOptionSet(loadOptions);
+            UnprotectIfOptionSet(loadOptions);
 
             return true;
         }
@@ -144,7 +144,7 @@ namespace calvalor.SDK.Document
         /// Hebt ggf. den Schreibschutz des Dokuments auf.
         /// </summary>
         /// <param name="loadOptions">Die Lade-Optionen.</param>
-        private void UnprotectedIfOptionSet(CosmoDocumentWordLoadOptions loadOptions)
+        private void UnprotectIfOptionSet(CosmoDocumentWordLoadOptions loadOptions)
         {
             if (loadOptions.unprotectDocument && _richEditDocumentServer.Document.IsDocumentProtected)
                 _richEditDocumentServer.Document.Unprotect();
@@ -239,9 +239,9 @@ namespace calvalor.SDK.Document
             {
                 // Errors from an earlier run are cleared so that only this run's callback failures
                 // get thrown.
-                _updateAllFiedsExceptions.Clear();
+                _updateAllFieldsExceptions.Clear();
 
-                _currentcalculateDocumentVariableAction = (doc, args) =>
+                _currentCalculateDocumentVariableAction = (doc, args) =>
                 {
                     var result = ((IScriptObject)calculateDocumentVariableCallback).InvokeAsFunction(
                             doc.TypeScriptInstance,
@@ -272,14 +272,14 @@ namespace calvalor.SDK.Document
 
                 // Callback errors are thrown only after all fields are updated: a single error is
                 // rethrown as it is, and several are wrapped in an AggregateException.
-                if (_updateAllFiedsExceptions.Count > 0)
+                if (_updateAllFieldsExceptions.Count > 0)
                 {
-                    if (_updateAllFiedsExceptions.Count == 1)
+                    if (_updateAllFieldsExceptions.Count == 1)
                     {
-                        throw _updateAllFiedsExceptions[0];
+                        throw _updateAllFieldsExceptions[0];
                     }
 
-                    throw new AggregateException(_updateAllFiedsExceptions);
+                    throw new AggregateException(_updateAllFieldsExceptions);
                 }
             }
             finally
@@ -287,7 +287,7 @@ namespace calvalor.SDK.Document
                 // The finally block detaches the handler, drops the callback and releases the lock
                 // even on failure, so a later call can run.
                 _richEditDocumentServer.CalculateDocumentVariable -= _richEditDocumentServer_CalculateDocumentVariable;
-                _currentcalculateDocumentVariableAction = null;
+                _currentCalculateDocumentVariableAction = null;
                 _updateAllFieldsInProgressLock.Release();
             }
         }
@@ -346,7 +346,7 @@ namespace calvalor.SDK.Document
             {
                // Blocks on the callback's task because the event is synchronous and the field
                // value has to be set before the handler returns.
-               _currentcalculateDocumentVariableAction?.Invoke(this, new CosmoCalculateDocumentVariableEventArgs(e))
+               _currentCalculateDocumentVariableAction?.Invoke(this, new CosmoCalculateDocumentVariableEventArgs(e))
                             .ConfigureAwait(false).GetAwaiter().GetResult();
             }
             catch (Exception ex)
@@ -354,7 +354,7 @@ namespace calvalor.SDK.Document
                 Serilog.Log.Error(ex, "Fehler in der CalculateDocumentVariable-Callback-Funktion für {VariableName}.", e.VariableName);
 
                 // Es ist dem RichEditDocumentServer Api nicht zuträglich, hier Exceptions zu werfen.
-                _updateAllFiedsExceptions.Add(ex);
+                _updateAllFieldsExceptions.Add(ex);
             }
         }
 
