@@ -243,7 +243,7 @@ namespace calvalor.SDK.Document
 
                 _currentCalculateDocumentVariableAction = (doc, args) =>
                 {
-                    var result = ((IScriptObject)calculateDocumentVariableCallback).InvokeAsFunction(
+                    var result = calculateDocumentVariableCallback.InvokeAsFunction(
                             doc.TypeScriptInstance,
                             args.ToJavaScriptObject());
 
